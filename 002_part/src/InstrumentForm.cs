@@ -106,9 +106,9 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 			toolStripSeparator2.Visible = false;
 			// IPAddress.Parse throws on a malformed address, which stops the form from being
 			// constructed.
-			NetworkSender.ed = IPAddress.Parse(Utility.InstrumentSettings.interfaceIPAddress.Trim());
-			NetworkSender.ec = Utility.InstrumentSettings.interfacePortNumber;
-			NetworkSender.ee = new System.Net.IPEndPoint(NetworkSender.ed, NetworkSender.ec);
+			UdpCommandSender.address = IPAddress.Parse(Utility.InstrumentSettings.interfaceIPAddress.Trim());
+			UdpCommandSender.port = Utility.InstrumentSettings.interfacePortNumber;
+			UdpCommandSender.endPoint = new System.Net.IPEndPoint(UdpCommandSender.address, UdpCommandSender.port);
 			if (Utility.InstrumentSettings.lockInstrument)
 			{
 				instrumentWidget.ContextMenu = null;
@@ -117,8 +117,8 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		else
 		{
 			Utility.ApplicationSettings.iniPathInstrument = (Utility.ApplicationSettings.dataFilePath + "/CoPilotSimRoom_1.ini");
-			// Uses whatever address and port NetworkSender already holds.
-			NetworkSender.ee = new System.Net.IPEndPoint(NetworkSender.ed, NetworkSender.ec);
+			// Uses whatever address and port UdpCommandSender already holds.
+			UdpCommandSender.endPoint = new System.Net.IPEndPoint(UdpCommandSender.address, UdpCommandSender.port);
 		}
 		// Unlicensed copies hide the gauge after 600000 ms, which is ten minutes.
 		if (!Utility.InstrumentSettings.instrumentLicensed)
@@ -633,7 +633,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		if ((avionicsPowered == true))
 		{
 			string code = activeCodeSlider.Value.ToString();
-			NetworkSender.ef("XPNDR=" + code);
+			UdpCommandSender.SendCommand("XPNDR=" + code);
 		}
 	}
 
@@ -693,7 +693,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 
 			if (((idStr == "COWL_ID") || (name == "Switch_COIdent")))
 			{
-				NetworkSender.ef("XPNDR=IDENTPRESS");
+				UdpCommandSender.SendCommand("XPNDR=IDENTPRESS");
 				return;
 			}
 

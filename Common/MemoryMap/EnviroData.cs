@@ -1,0 +1,10 @@
+namespace MemoryMap
+{
+    public sealed class EnviroData : SharedMap<EnviroData.Fields>
+    {
+        public struct Fields
+        {
+            public float IsDark;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MemoryMap
+{
+    public sealed class FlightData : SharedMap<FlightData.Fields>
+    {
+        public struct Fields
+        {
+            // feet
+            public float AltitudePilot;
+        }
+    }
+}
