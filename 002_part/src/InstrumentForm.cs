@@ -96,12 +96,12 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	{
 		InitializeComponent();
 		// Twelve or more arguments mean the instrument was launched with panel settings. The ini
-		// then lives under dataFilePath/panelName/instrumentNumber/, and the Close item is hidden.
+		// is then dataFilePath/panelName/instrumentNumber.ini, and the Close item is hidden.
 		if ((CommandLineArgs.Length >= 12))
 		{
 			Utility.StartUp.parseCommandLine(CommandLineArgs);
 			Utility.ApplicationSettings.iniPathInstrument = ((Utility.ApplicationSettings.dataFilePath + "/")
-						+ (Utility.InstrumentSettings.panelName + ("/" + (Utility.InstrumentSettings.instrumentNumber + "/"))));
+						+ (Utility.InstrumentSettings.panelName + ("/" + (Utility.InstrumentSettings.instrumentNumber + ".ini"))));
 			closeToolStripMenuItem.Visible = false;
 			toolStripSeparator2.Visible = false;
 			// IPAddress.Parse throws on a malformed address, which stops the form from being
