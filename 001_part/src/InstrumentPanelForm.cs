@@ -281,7 +281,6 @@ public sealed class InstrumentPanelForm : Form
             {
                 this.comMode = IniFiles.ReadInstrumentIni("Calibration", "COMMode");
             }
-            ((Slider)((Instrument)this.instrumentWidget.Instrument).GetObject("Slider_01")).Value = Convert.ToDouble(this.comMode);
 
             if (IniFiles.ReadInstrumentIni("Calibration", "ScaleMaximum") != null)
             {
@@ -294,6 +293,9 @@ public sealed class InstrumentPanelForm : Form
             // Read back from the scale, so the knob wrap checks use exactly the maximum the
             // instrument holds.
             this.scaleMaximum = (((Instrument)this.instrumentWidget.Instrument).GetObject("ILS_MAIN Fixed scale") as Scale).Maximum;
+
+            // Last, so a mode that is not a number only leaves Slider_01 as it is.
+            ((Slider)((Instrument)this.instrumentWidget.Instrument).GetObject("Slider_01")).Value = Convert.ToDouble(this.comMode);
 
         }
         catch { }
@@ -678,12 +680,12 @@ public sealed class InstrumentPanelForm : Form
     // bezel visiblity menu item control
     private void OnShowHideBezelClick(object sender, EventArgs e) {
         // Checked has already been toggled by CheckOnClick. When checked, Enable is written as the
-        // opposite of what the label offers.
+        // opposite of the module's present state.
         if (this.showHideBezelMenuItem.Checked && this.showHideBezelMenuItem.Text == "Hide Radio Module") {
-            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", false.ToString());
+            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", true.ToString());
         }
         else if (this.showHideBezelMenuItem.Checked && this.showHideBezelMenuItem.Text == "Show Radio Module") {
-            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", true.ToString());
+            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", false.ToString());
         }
         else {
             // Afterwards, if Enable reads null, UpdateBezelVisibility uses
@@ -792,6 +794,7 @@ public sealed class InstrumentPanelForm : Form
         this.lockLocationMenuItem.Size = new Size(185, 22);
         this.lockLocationMenuItem.Text = "Lock panel position";
         this.lockLocationMenuItem.ToolTipText = "Lock current panel position";
+        this.lockLocationMenuItem.CheckedChanged += new EventHandler(this.OnLockLocationCheckedChanged);
         this.lockLocationMenuItem.Click += new EventHandler(this.OnLockLocationClick);
         //
         // showHideBezelMenuItem
