@@ -64,6 +64,7 @@ public sealed class SettingsDialog : Form
         //
         // frequencyLabel
         //
+        this.frequencyLabel.AutoSize = true;
         this.frequencyLabel.Location = new Point(12, 15);
         this.frequencyLabel.Name = "frequencyLabel";
         this.frequencyLabel.Size = new Size(110, 13);
@@ -78,6 +79,7 @@ public sealed class SettingsDialog : Form
         //
         // modeLabel
         //
+        this.modeLabel.AutoSize = true;
         this.modeLabel.Location = new Point(12, 43);
         this.modeLabel.Name = "modeLabel";
         this.modeLabel.Size = new Size(110, 13);
@@ -94,6 +96,7 @@ public sealed class SettingsDialog : Form
         //
         // scaleMaximumLabel
         //
+        this.scaleMaximumLabel.AutoSize = true;
         this.scaleMaximumLabel.Location = new Point(12, 71);
         this.scaleMaximumLabel.Name = "scaleMaximumLabel";
         this.scaleMaximumLabel.Size = new Size(110, 13);

@@ -59,6 +59,7 @@ public sealed class OptionsDialog : System.Windows.Forms.Form
 		//
 		// vfrCodeLabel
 		//
+		this.vfrCodeLabel.AutoSize = true;
 		this.vfrCodeLabel.Location = new System.Drawing.Point(12, 15);
 		this.vfrCodeLabel.Name = "vfrCodeLabel";
 		this.vfrCodeLabel.Size = new System.Drawing.Size(110, 13);
@@ -81,6 +82,7 @@ public sealed class OptionsDialog : System.Windows.Forms.Form
 		//
 		// scaleMaximumLabel
 		//
+		this.scaleMaximumLabel.AutoSize = true;
 		this.scaleMaximumLabel.Location = new System.Drawing.Point(12, 71);
 		this.scaleMaximumLabel.Name = "scaleMaximumLabel";
 		this.scaleMaximumLabel.Size = new System.Drawing.Size(110, 13);

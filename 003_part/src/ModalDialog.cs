@@ -46,12 +46,12 @@ public sealed class ModalDialog : Form
 		lstType.Items.AddRange(new object[] { "1", "2", "3", "4", "5", "6", "7", "8" });
 		lstType.Location = new Point(12, 12);
 		lstType.Name = "lstType";
-		lstType.Size = new Size(160, 108);
+		lstType.Size = new Size(160, 124);
 		lstType.TabIndex = 0;
 		//
 		// btnAccept
 		//
-		btnAccept.Location = new Point(12, 130);
+		btnAccept.Location = new Point(12, 146);
 		btnAccept.Name = "btnAccept";
 		btnAccept.Size = new Size(75, 27);
 		btnAccept.TabIndex = 1;
@@ -61,7 +61,7 @@ public sealed class ModalDialog : Form
 		//
 		// btnCancel
 		//
-		btnCancel.Location = new Point(97, 130);
+		btnCancel.Location = new Point(97, 146);
 		btnCancel.Name = "btnCancel";
 		btnCancel.Size = new Size(75, 27);
 		btnCancel.TabIndex = 2;
@@ -73,7 +73,7 @@ public sealed class ModalDialog : Form
 		//
 		AcceptButton = btnAccept;
 		CancelButton = btnCancel;
-		ClientSize = new Size(184, 169);
+		ClientSize = new Size(184, 185);
 		Controls.Add(lstType);
 		Controls.Add(btnAccept);
 		Controls.Add(btnCancel);
