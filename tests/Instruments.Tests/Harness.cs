@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -113,6 +114,47 @@ public abstract class Harness : IDisposable
         timer.Start();
         open();
         timer.Dispose();
+    }
+
+    // the wheel and + resize and save the scale, the reset item sets 1.0, and the lock item stops
+    // the wheel and disables the reset item
+    protected static void AssertResizing(Form form, string reset, string lockItem, string[] scaleKey, string[] lockKey)
+    {
+        Raise(Widget(form), "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
+        Assert.Equal(202, form.Width);
+        Assert.Equal("1.0075", IniFiles.ReadInstrumentIni(scaleKey[0], scaleKey[1]));
+        Raise(form, "OnKeyDown", new KeyEventArgs(Keys.Add));
+        Assert.Equal(203, Widget(form).Width);
+        Item(form, reset).PerformClick();
+        Assert.Equal(200, form.Width);
+
+        Item(form, lockItem).PerformClick();
+        Assert.False(Item(form, reset).Enabled);
+        Assert.Equal("True", IniFiles.ReadInstrumentIni(lockKey[0], lockKey[1]));
+        Raise(Widget(form), "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
+        Assert.Equal(200, form.Width);
+    }
+
+    // the position is saved relative to the screen on deactivate and restored by the next start
+    protected static void AssertPositionKept(Func<Form> start, string section, string key)
+    {
+        Form form = start();
+        form.Location = new Point(120, 80);
+        Raise(form, "OnDeactivate", EventArgs.Empty);
+        Assert.Equal("120", IniFiles.ReadInstrumentIni(section, key));
+        Assert.Equal(new Point(120, 80), start().Location);
+    }
+
+    // the first click hides the group through an ini override, the second clears the override
+    protected static void AssertOverrideToggles(Form form, string item, string group, string section, string key)
+    {
+        Item(form, item).PerformClick();
+        Assert.False(Part<Group>(form, group).Visible);
+        Assert.Equal("False", IniFiles.ReadInstrumentIni(section, key));
+
+        Item(form, item).PerformClick();
+        Assert.True(Part<Group>(form, group).Visible);
+        Assert.Null(IniFiles.ReadInstrumentIni(section, key));
     }
 
     protected static Control Find(Form form, string name) => form.Controls.Find(name, true).Single();

@@ -1,5 +1,3 @@
-using System;
-using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using MemoryMap;
@@ -104,43 +102,19 @@ public class RadioPanelTests : Harness
     [Fact]
     public void R6_WheelAndKeysResizeUntilThePositionIsLocked()
     {
-        InstrumentPanelForm form = this.Start();
-        Raise(Widget(form), "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
-        Assert.Equal(202, form.Width);
-        Assert.Equal("1.0075", IniFiles.ReadInstrumentIni("BottomSettings", "Scale"));
-        Raise(form, "OnKeyDown", new KeyEventArgs(Keys.Add));
-        Assert.Equal(203, Widget(form).Width);
-        Item(form, "ResetPanelSize").PerformClick();
-        Assert.Equal(200, form.Width);
-
-        Item(form, "LockLocation").PerformClick();
-        Assert.False(Item(form, "ResetPanelSize").Enabled);
-        Assert.Equal("True", IniFiles.ReadInstrumentIni("TopSettings", "WindowLocked"));
-        Raise(Widget(form), "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
-        Assert.Equal(200, form.Width);
+        AssertResizing(this.Start(), "ResetPanelSize", "LockLocation", new[] { "BottomSettings", "Scale" }, new[] { "TopSettings", "WindowLocked" });
     }
 
     [Fact]
     public void R7_PositionIsSavedOnDeactivateAndRestoredAtStart()
     {
-        InstrumentPanelForm form = this.Start();
-        form.Location = new Point(120, 80);
-        Raise(form, "OnDeactivate", EventArgs.Empty);
-        Assert.Equal("120", IniFiles.ReadInstrumentIni("TopSettings", "LocationX"));
-        Assert.Equal(new Point(120, 80), this.Start().Location);
+        AssertPositionKept(this.Start, "TopSettings", "LocationX");
     }
 
     [Fact]
     public void R8_ModuleMenuHidesTheModuleThenClearsTheOverride()
     {
-        InstrumentPanelForm form = this.Start();
-        Item(form, "ShowHideBezel").PerformClick();
-        Assert.False(Part<Group>(form, "BZC-422_").Visible);
-        Assert.Equal("False", IniFiles.ReadInstrumentIni("PushButton_Setup", "Enable"));
-
-        Item(form, "ShowHideBezel").PerformClick();
-        Assert.True(Part<Group>(form, "BZC-422_").Visible);
-        Assert.Null(IniFiles.ReadInstrumentIni("PushButton_Setup", "Enable"));
+        AssertOverrideToggles(this.Start(), "ShowHideBezel", "BZC-422_", "PushButton_Setup", "Enable");
     }
 
     [Fact]

@@ -1,5 +1,4 @@
-using System;
-using System.Drawing;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using MemoryMap;
@@ -36,9 +35,13 @@ public class TransponderTests : Harness
         Assert.Equal(4567, Part<Slider>(form, "Adjust_Code_Digit4").Value);
         Assert.Equal(3500, Part<Slider>(form, "ALTITUDE_DISPLAY").Value);
         Assert.True(Part<Group>(form, "Illumination").Visible);
-        double lamp = Part<Slider>(form, "IDENT").Value;
-        Pump(300);
-        Assert.NotEqual(lamp, Part<Slider>(form, "IDENT").Value);
+        HashSet<double> lamp = new HashSet<double>();
+        for (int i = 0; i < 10; i++)
+        {
+            Pump(100);
+            lamp.Add(Part<Slider>(form, "IDENT").Value);
+        }
+        Assert.Equal(new HashSet<double> { 0, 1 }, lamp);
 
         Map(new RadioData.Fields { XPNDR = 4567 });
         Map(new AcfSystemsData.Fields());
@@ -116,43 +119,19 @@ public class TransponderTests : Harness
     [Fact]
     public void T6_WheelAndKeysResizeUntilThePositionIsLocked()
     {
-        InstrumentForm form = this.Start();
-        Raise(Widget(form), "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
-        Assert.Equal(202, form.Width);
-        Assert.Equal("1.0075", IniFiles.ReadInstrumentIni("WindowProperties", "Zoom"));
-        Raise(form, "OnKeyDown", new KeyEventArgs(Keys.Add));
-        Assert.Equal(203, Widget(form).Width);
-        Item(form, "resetMeterPositionToolStripMenuItem").PerformClick();
-        Assert.Equal(200, form.Width);
-
-        Item(form, "lockPositionToolStripMenuItem").PerformClick();
-        Assert.False(Item(form, "resetMeterPositionToolStripMenuItem").Enabled);
-        Assert.Equal("True", IniFiles.ReadInstrumentIni("DisplayProperties", "Locked"));
-        Raise(Widget(form), "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
-        Assert.Equal(200, form.Width);
+        AssertResizing(this.Start(), "resetMeterPositionToolStripMenuItem", "lockPositionToolStripMenuItem", new[] { "WindowProperties", "Zoom" }, new[] { "DisplayProperties", "Locked" });
     }
 
     [Fact]
     public void T7_PositionIsSavedOnDeactivateAndRestoredAtStart()
     {
-        InstrumentForm form = this.Start();
-        form.Location = new Point(120, 80);
-        Raise(form, "OnDeactivate", EventArgs.Empty);
-        Assert.Equal("120", IniFiles.ReadInstrumentIni("DisplayProperties", "Display_X"));
-        Assert.Equal(new Point(120, 80), this.Start().Location);
+        AssertPositionKept(this.Start, "DisplayProperties", "Display_X");
     }
 
     [Fact]
     public void T8_BezelMenuHidesTheBezelThenClearsTheOverride()
     {
-        InstrumentForm form = this.Start();
-        Item(form, "toggleIndicatorBezelToolStripMenuItem").PerformClick();
-        Assert.False(Part<Group>(form, "Bezel").Visible);
-        Assert.Equal("False", IniFiles.ReadInstrumentIni("Settings", "Bezel"));
-
-        Item(form, "toggleIndicatorBezelToolStripMenuItem").PerformClick();
-        Assert.True(Part<Group>(form, "Bezel").Visible);
-        Assert.Null(IniFiles.ReadInstrumentIni("Settings", "Bezel"));
+        AssertOverrideToggles(this.Start(), "toggleIndicatorBezelToolStripMenuItem", "Bezel", "Settings", "Bezel");
     }
 
     [Fact]
