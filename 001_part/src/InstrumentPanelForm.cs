@@ -447,11 +447,11 @@ public sealed class InstrumentPanelForm : Form
 
             if (!this.bezelGroup.Visible)
             {
-                this.showHideBezelMenuItem.Text = "Show Radio Module";
+                this.showHideBezelMenuItem.Text = "Hide Radio Module";
             }
             else
             {
-                this.showHideBezelMenuItem.Text = "Hide Radio Module";
+                this.showHideBezelMenuItem.Text = "Show Radio Module";
             }
             this.showHideBezelMenuItem.Checked = true;
         }
@@ -460,11 +460,11 @@ public sealed class InstrumentPanelForm : Form
             this.bezelGroup.Visible = InstrumentSettings.showBezel;
             if (this.bezelGroup.Visible)
             {
-                this.showHideBezelMenuItem.Text = "Show Radio Module";
+                this.showHideBezelMenuItem.Text = "Hide Radio Module";
             }
             else
             {
-                this.showHideBezelMenuItem.Text = "Hide Radio Module";
+                this.showHideBezelMenuItem.Text = "Show Radio Module";
             }
             this.showHideBezelMenuItem.Checked = false;
 
@@ -680,12 +680,12 @@ public sealed class InstrumentPanelForm : Form
     // bezel visiblity menu item control
     private void OnShowHideBezelClick(object sender, EventArgs e) {
         // Checked has already been toggled by CheckOnClick. When checked, Enable is written as the
-        // opposite of the module's present state.
+        // label offers: "Hide Radio Module" writes False, "Show Radio Module" writes True.
         if (this.showHideBezelMenuItem.Checked && this.showHideBezelMenuItem.Text == "Hide Radio Module") {
-            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", true.ToString());
+            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", false.ToString());
         }
         else if (this.showHideBezelMenuItem.Checked && this.showHideBezelMenuItem.Text == "Show Radio Module") {
-            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", false.ToString());
+            IniFiles.WriteInstrumentIni("PushButton_Setup", "Enable", true.ToString());
         }
         else {
             // Afterwards, if Enable reads null, UpdateBezelVisibility uses

@@ -145,16 +145,20 @@ public abstract class Harness : IDisposable
         Assert.Equal(new Point(120, 80), start().Location);
     }
 
-    // the first click hides the group through an ini override, the second clears the override
-    protected static void AssertOverrideToggles(Form form, string item, string group, string section, string key)
+    // the first click hides the group through an ini override, the second clears the override;
+    // the item reads hide in each state
+    protected static void AssertOverrideToggles(Form form, string item, string hide, string group, string section, string key)
     {
+        Assert.Equal(hide, Item(form, item).Text);
         Item(form, item).PerformClick();
         Assert.False(Part<Group>(form, group).Visible);
         Assert.Equal("False", IniFiles.ReadInstrumentIni(section, key));
+        Assert.Equal(hide, Item(form, item).Text);
 
         Item(form, item).PerformClick();
         Assert.True(Part<Group>(form, group).Visible);
         Assert.Null(IniFiles.ReadInstrumentIni(section, key));
+        Assert.Equal(hide, Item(form, item).Text);
     }
 
     protected static Control Find(Form form, string name) => form.Controls.Find(name, true).Single();

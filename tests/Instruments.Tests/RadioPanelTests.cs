@@ -114,7 +114,14 @@ public class RadioPanelTests : Harness
     [Fact]
     public void R8_ModuleMenuHidesTheModuleThenClearsTheOverride()
     {
-        AssertOverrideToggles(this.Start(), "ShowHideBezel", "BZC-422_", "PushButton_Setup", "Enable");
+        AssertOverrideToggles(this.Start(), "ShowHideBezel", "Hide Radio Module", "BZC-422_", "PushButton_Setup", "Enable");
+
+        InstrumentSettings.showBezel = false;
+        InstrumentPanelForm form = this.Start();
+        Assert.Equal("Show Radio Module", Item(form, "ShowHideBezel").Text);
+        Item(form, "ShowHideBezel").PerformClick();
+        Assert.True(Part<Group>(form, "BZC-422_").Visible);
+        Assert.Equal("True", IniFiles.ReadInstrumentIni("PushButton_Setup", "Enable"));
     }
 
     [Fact]

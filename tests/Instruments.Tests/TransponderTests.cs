@@ -131,7 +131,7 @@ public class TransponderTests : Harness
     [Fact]
     public void T8_BezelMenuHidesTheBezelThenClearsTheOverride()
     {
-        AssertOverrideToggles(this.Start(), "toggleIndicatorBezelToolStripMenuItem", "Bezel", "Settings", "Bezel");
+        AssertOverrideToggles(this.Start(), "toggleIndicatorBezelToolStripMenuItem", "Hide Indicator Bezel", "Bezel", "Settings", "Bezel");
     }
 
     [Fact]
