@@ -48,10 +48,10 @@ public sealed class InstrumentSettingsForm : Form
 	}
 
 	/// <summary>
-	/// Activated fires each time the form regains focus, including after the calibration list
-	/// closes, so unsaved edits are replaced by stored values.
+	/// Load fires once, when the form is first shown, so edits survive the form losing and
+	/// regaining focus.
 	/// </summary>
-	private void InstrumentSettingsForm_Activated(object sender, EventArgs e)
+	private void InstrumentSettingsForm_Load(object sender, EventArgs e)
 	{
 
 		//情報の取得
@@ -111,7 +111,11 @@ public sealed class InstrumentSettingsForm : Form
 	private void btnCalList_Click(object sender, EventArgs e)
 	{
 		ModalDialog f = new ModalDialog();
-		f.ShowDialog();
+		// OK in the list stores the chosen type, which alone is shown here; other edits stay.
+		if (f.ShowDialog() == DialogResult.OK)
+		{
+			cmbType.Text = IniFiles.ReadInstrumentIni("FuelCallibrate", "Type");
+		}
 		// A form shown with ShowDialog is not disposed on close.
 		f.Dispose();
 
@@ -326,7 +330,7 @@ public sealed class InstrumentSettingsForm : Form
 		StartPosition = FormStartPosition.CenterParent;
 		Text = "Settings";
 		TopMost = true;
-		Activated += new EventHandler(InstrumentSettingsForm_Activated);
+		Load += new EventHandler(InstrumentSettingsForm_Load);
 		grpType.ResumeLayout(false);
 		grpType.PerformLayout();
 		grpRatio.ResumeLayout(false);

@@ -4,8 +4,8 @@ using System.Windows.Forms;
 using Utility;
 
 /// <summary>
-/// The list of tank types behind the "..." button: OK stores the chosen type, which the settings
-/// form shows when it is activated again.
+/// The list of tank types behind the "..." button: OK stores the chosen type and returns
+/// DialogResult.OK, so the settings form shows it.
 /// </summary>
 public sealed class ModalDialog : Form
 {
@@ -26,7 +26,7 @@ public sealed class ModalDialog : Form
 	private void btnAccept_Click(object sender, EventArgs e)
 	{
 		IniFiles.WriteInstrumentIni("FuelCallibrate", "Type", lstType.Text);
-		Close();
+		DialogResult = DialogResult.OK;
 	}
 
 	private void btnCancel_Click(object sender, EventArgs e)

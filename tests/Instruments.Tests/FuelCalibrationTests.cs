@@ -45,9 +45,10 @@ public class FuelCalibrationTests : Harness
     }
 
     [Fact]
-    public void F3_TypeChosenInTheListShowsWhenTheFormIsActiveAgain()
+    public void F3_TypeChosenInTheListShowsWhenTheFormIsActiveAgainAndOtherEditsStay()
     {
         InstrumentSettingsForm form = this.Open();
+        Find(form, "txtRatio").Text = "1.5";
         Modal(() => Press(form, "btnCalList"), dialog =>
         {
             ((ListBox)Find(dialog, "lstType")).SelectedItem = "5";
@@ -55,5 +56,6 @@ public class FuelCalibrationTests : Harness
         });
         Raise(form, "OnActivated", EventArgs.Empty);
         Assert.Equal("5", Find(form, "cmbType").Text);
+        Assert.Equal("1.5", Find(form, "txtRatio").Text);
     }
 }
