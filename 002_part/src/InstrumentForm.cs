@@ -160,6 +160,11 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 
 	private void Instrument_KeyDown(object sender, KeyEventArgs e)
 	{
+		// A locked gauge keeps its size, as with the wheel.
+		if ((positionLocked == true))
+		{
+			return;
+		}
 		double delta = 0;
 		if ((e.KeyCode == Keys.Add))
 		{
@@ -292,9 +297,10 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		OpenMemoryMaps();
 		if (Utility.InstrumentSettings.lockInstrument)
 		{
-			// With lockInstrument set, the menu is removed, so the lock and size cannot be changed
-			// from it.
+			// With lockInstrument set, the position and size are locked, whatever the ini says,
+			// and the menu is removed, so they cannot be unlocked from it.
 			instrumentWidget.ContextMenuStrip = null;
+			positionLocked = true;
 		}
 		updateTimer.Interval = Utility.InstrumentSettings.valueReadInterval;
 		updateTimer.Enabled = true;
@@ -931,12 +937,13 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		if ((((string.Compare(el.Name, "Switch_COIdent") == 0) || (string.Compare(el.Name, "Switch_COstd") == 0) || (string.Compare(el.Name, "Switch_Brightness") == 0) || (string.Compare(el.Name, "Lever_DimUp") == 0) || (string.Compare(el.Name, "Lever_DimDn") == 0) || (string.Compare(el.Name, "SwitchTest") == 0)) == true))
 		{
 			this.Cursor = Cursors.Hand;
-			// Removing the menu over a switch keeps a right-click there from opening it.
-			this.ContextMenuStrip = null;
+			// Removing the widget's menu over a switch keeps a right-click there from opening it.
+			instrumentWidget.ContextMenuStrip = null;
 		}
 		else
 		{
-			this.ContextMenuStrip = contextMenuStrip;
+			// lockInstrument keeps the menu removed.
+			instrumentWidget.ContextMenuStrip = (Utility.InstrumentSettings.lockInstrument ? null : contextMenuStrip);
 			this.Cursor = Cursors.Default;
 		}
 	}
