@@ -191,6 +191,10 @@ public sealed class InstrumentPanelForm : Form
 
     // handle the application auto resizing using the plus and minus keys
     private void OnKeyDownScale(object sender, KeyEventArgs e) {
+        // a locked window keeps its size, as with the mouse wheel
+        if (this.windowLocked) {
+            return;
+        }
         // Any other key gives a step of 0, but the scale is still reapplied and saved.
         double num = 0;
 
@@ -330,8 +334,10 @@ public sealed class InstrumentPanelForm : Form
         // The data packets must be open before the timer starts, because each tick reads them.
         this.OpenDataPackets();
 
+        // lock instrument locks the position and size, whatever the ini says, and removes the menu
         if (InstrumentSettings.lockInstrument) {
             this.instrumentWidget.ContextMenuStrip = null;
+            this.windowLocked = true;
         }
 
         this.readTimer.Interval = InstrumentSettings.valueReadInterval;
@@ -706,11 +712,12 @@ public sealed class InstrumentPanelForm : Form
         {
             this.Cursor = Cursors.Hand;
             // Right-click over a knob or the mode button opens no menu.
-            this.ContextMenuStrip = null;
+            this.instrumentWidget.ContextMenuStrip = null;
         }
         else
         {
-            this.ContextMenuStrip = this.contextMenu;
+            // lock instrument keeps the menu removed
+            this.instrumentWidget.ContextMenuStrip = InstrumentSettings.lockInstrument ? null : this.contextMenu;
             this.Cursor = Cursors.Default;
         }
     }
