@@ -18,7 +18,7 @@ using Utility;
 public sealed class InstrumentPanelForm : Form
 {
     [DllImport("user32.dll", EntryPoint = "SendMessage")]
-    public static extern int SendMessage(nint p0, int p1, int p2, int p3);
+    public static extern int SendMessage(nint hWnd, int msg, int wParam, int lParam);
 
     [DllImport("user32.dll", EntryPoint = "ReleaseCapture")]
     public static extern bool ReleaseCapture();
@@ -177,9 +177,9 @@ public sealed class InstrumentPanelForm : Form
 
             // fine tune the mouse wheel movements
 
-            double num = ((double)e.Delta / 1000.0) / 16.0;
+            double step = e.Delta / 1000.0 / 16.0;
 
-            this.scale += num;
+            this.scale += step;
 
             // set the form and widget sizes
             this.SetScale(this.scale);
@@ -196,18 +196,18 @@ public sealed class InstrumentPanelForm : Form
             return;
         }
         // Any other key gives a step of 0, but the scale is still reapplied and saved.
-        double num = 0;
+        double step = 0;
 
         // equates to a + key
         if (e.KeyCode == Keys.Add) {
-            num = 0.0075;
+            step = 0.0075;
         }
         // equates to a - key
         else if (e.KeyCode == Keys.Subtract) {
-            num = -0.0075;
+            step = -0.0075;
         }
 
-        this.scale += num;
+        this.scale += step;
         // set the form and widget sizes
         this.SetScale(this.scale);
 
@@ -221,15 +221,15 @@ public sealed class InstrumentPanelForm : Form
 
         // The location is stored relative to its screen. A form at X 2020 on a screen starting at
         // X 1920 saves 100.
-        int locationX = screen.Bounds.X;
-        int locationY = screen.Bounds.Y;
+        int screenX = screen.Bounds.X;
+        int screenY = screen.Bounds.Y;
 
-        int locationXX = this.Location.X - locationX;
-        int locationYY = this.Location.Y - locationY;
+        int offsetX = this.Location.X - screenX;
+        int offsetY = this.Location.Y - screenY;
 
         IniFiles.WriteInstrumentIni("TopSettings", "ScreenNumber", screenIndex.ToString());
-        IniFiles.WriteInstrumentIni("TopSettings", "LocationX", locationXX.ToString());
-        IniFiles.WriteInstrumentIni("TopSettings", "LocationY", locationYY.ToString());
+        IniFiles.WriteInstrumentIni("TopSettings", "LocationX", offsetX.ToString());
+        IniFiles.WriteInstrumentIni("TopSettings", "LocationY", offsetY.ToString());
         IniFiles.WriteInstrumentIni("TopSettings", "WindowLocked", this.lockLocationMenuItem.Checked.ToString());
         // Written with the current culture's number format and parsed back the same way in
         // LoadSettings.
@@ -252,13 +252,13 @@ public sealed class InstrumentPanelForm : Form
             }
             Screen screen = Screen.AllScreens[screenIndex];
 
-            int locationX = screen.Bounds.X;
-            int locationY = screen.Bounds.Y;
+            int screenX = screen.Bounds.X;
+            int screenY = screen.Bounds.Y;
 
-            int locationXX = Int32.Parse(IniFiles.ReadInstrumentIni("TopSettings", "LocationX")) + locationX;
-            int locationYY = Int32.Parse(IniFiles.ReadInstrumentIni("TopSettings", "LocationY")) + locationY;
+            int locationX = Int32.Parse(IniFiles.ReadInstrumentIni("TopSettings", "LocationX")) + screenX;
+            int locationY = Int32.Parse(IniFiles.ReadInstrumentIni("TopSettings", "LocationY")) + screenY;
 
-            this.Location = new Point(locationXX, locationYY);
+            this.Location = new Point(locationX, locationY);
 
             // window locked or flash instrument lock read
             if (IniFiles.ReadInstrumentIni("TopSettings", "WindowLocked") != null) {
@@ -291,15 +291,15 @@ public sealed class InstrumentPanelForm : Form
                 this.calibrationMaximum = Convert.ToInt32(IniFiles.ReadInstrumentIni("Calibration", "ScaleMaximum"));
             }
 
-            (((Instrument)this.instrumentWidget.Instrument).GetObject("GMeter_") as Scale).Maximum = this.calibrationMaximum;
-            (((Instrument)this.instrumentWidget.Instrument).GetObject("ILS_MAIN Fixed scale") as Scale).Maximum = this.calibrationMaximum;
+            (this.instrumentWidget.Instrument.GetObject("GMeter_") as Scale).Maximum = this.calibrationMaximum;
+            (this.instrumentWidget.Instrument.GetObject("ILS_MAIN Fixed scale") as Scale).Maximum = this.calibrationMaximum;
 
             // Read back from the scale, so the knob wrap checks use exactly the maximum the
             // instrument holds.
-            this.scaleMaximum = (((Instrument)this.instrumentWidget.Instrument).GetObject("ILS_MAIN Fixed scale") as Scale).Maximum;
+            this.scaleMaximum = (this.instrumentWidget.Instrument.GetObject("ILS_MAIN Fixed scale") as Scale).Maximum;
 
             // Last, so a mode that is not a number only leaves Slider_01 as it is.
-            ((Slider)((Instrument)this.instrumentWidget.Instrument).GetObject("Slider_01")).Value = Convert.ToDouble(this.comMode);
+            ((Slider)this.instrumentWidget.Instrument.GetObject("Slider_01")).Value = Convert.ToDouble(this.comMode);
 
         }
         catch { }
@@ -307,19 +307,19 @@ public sealed class InstrumentPanelForm : Form
 
     // on instrument load
     private void OnFormLoad(object sender, EventArgs e) {
-        this.activeFrequencySlider = ((Instrument)this.instrumentWidget.Instrument).GetObject("COM1Stby") as Slider;
-        this.standbyFrequencySlider = ((Instrument)this.instrumentWidget.Instrument).GetObject("COM1Selector") as Slider;
-        this.leftKnob = ((Instrument)this.instrumentWidget.Instrument).GetObject("LeftKnob") as Joint;
-        this.leftSlider = ((Instrument)this.instrumentWidget.Instrument).GetObject("LeftSlider") as Slider;
-        this.rightKnob = ((Instrument)this.instrumentWidget.Instrument).GetObject("RightKnob") as Joint;
-        this.rightSlider = ((Instrument)this.instrumentWidget.Instrument).GetObject("RightSlider") as Slider;
+        this.activeFrequencySlider = this.instrumentWidget.Instrument.GetObject("COM1Stby") as Slider;
+        this.standbyFrequencySlider = this.instrumentWidget.Instrument.GetObject("COM1Selector") as Slider;
+        this.leftKnob = this.instrumentWidget.Instrument.GetObject("LeftKnob") as Joint;
+        this.leftSlider = this.instrumentWidget.Instrument.GetObject("LeftSlider") as Slider;
+        this.rightKnob = this.instrumentWidget.Instrument.GetObject("RightKnob") as Joint;
+        this.rightSlider = this.instrumentWidget.Instrument.GetObject("RightSlider") as Slider;
         // Sliders must be looked up before subscribing, since the handlers read them.
         this.leftSlider.ValueChanged += new PropertyEventHandler(this.OnLeftKnobValueChanged);
         this.rightSlider.ValueChanged += new PropertyEventHandler(this.OnRightKnobValueChanged);
-        this.bezelGroup = ((Instrument)this.instrumentWidget.Instrument).GetObject("BZC-422_") as Group;
-        this.tapesGroup = ((Instrument)this.instrumentWidget.Instrument).GetObject("Tapes") as Group;
-        this.nightGroup = ((Instrument)this.instrumentWidget.Instrument).GetObject("Night") as Group;
-        this.night2Group = ((Instrument)this.instrumentWidget.Instrument).GetObject("Night2") as Group;
+        this.bezelGroup = this.instrumentWidget.Instrument.GetObject("BZC-422_") as Group;
+        this.tapesGroup = this.instrumentWidget.Instrument.GetObject("Tapes") as Group;
+        this.nightGroup = this.instrumentWidget.Instrument.GetObject("Night") as Group;
+        this.night2Group = this.instrumentWidget.Instrument.GetObject("Night2") as Group;
         this.nightGroup.Visible = false;
         this.night2Group.Visible = false;
         // Needs bezelGroup, so it runs after the group lookups.
@@ -346,32 +346,32 @@ public sealed class InstrumentPanelForm : Form
 
     // handle left knob changes
     private void OnLeftKnobValueChanged(object sender, EventArgs e) {
-        double num = this.leftSlider.Value;
-        string st = "";
+        double value = this.leftSlider.Value;
+        string direction = "";
         // A jump straight from 0 to the maximum is a wrap, not a large step. With maximum 4, going
         // 0 to 4 counts as Right, not Left. Otherwise a falling value means Right and a rising one
         // means Left.
-        if (num == this.scaleMaximum && this.leftKnobValue == 0.0)
+        if (value == this.scaleMaximum && this.leftKnobValue == 0.0)
         {
-            st = "Right";
+            direction = "Right";
         }
-        else if (num == 0.0 && this.leftKnobValue == this.scaleMaximum)
+        else if (value == 0.0 && this.leftKnobValue == this.scaleMaximum)
         {
-            st = "Left";
+            direction = "Left";
         }
-        else if (this.leftKnobValue > num)
+        else if (this.leftKnobValue > value)
         {
-            st = "Right";
+            direction = "Right";
         }
-        else if (this.leftKnobValue < num)
+        else if (this.leftKnobValue < value)
         {
-            st = "Left";
+            direction = "Left";
         }
         // Stored before sending, so the next change compares against this value even if the send
         // fails.
-        this.leftKnobValue = num;
+        this.leftKnobValue = value;
 
-        if (st == "Right") {
+        if (direction == "Right") {
             // Any comMode other than "COM1" sends the Nav commands.
             if (this.comMode == "COM1")
             {
@@ -382,7 +382,7 @@ public sealed class InstrumentPanelForm : Form
                 UdpCommandSender.SendCommand("NavLeftRight");
             }
         }
-        else if (st == "Left") {
+        else if (direction == "Left") {
             if (this.comMode == "COM1")
             {
                 UdpCommandSender.SendCommand("COM1RightLeft");
@@ -397,29 +397,29 @@ public sealed class InstrumentPanelForm : Form
     // handle right knob changes
     private void OnRightKnobValueChanged(object sender, EventArgs e)
     {
-        double num = this.rightSlider.Value;
+        double value = this.rightSlider.Value;
 
-        string st = "";
+        string direction = "";
         // Same wrap rule as the left knob, driving the inner commands.
-        if (num == this.scaleMaximum && this.rightKnobValue == 0.0)
+        if (value == this.scaleMaximum && this.rightKnobValue == 0.0)
         {
-            st = "Right";
+            direction = "Right";
         }
-        else if (num == 0.0 && this.rightKnobValue == this.scaleMaximum)
+        else if (value == 0.0 && this.rightKnobValue == this.scaleMaximum)
         {
-            st = "Left";
+            direction = "Left";
         }
-        else if (this.rightKnobValue > num)
+        else if (this.rightKnobValue > value)
         {
-            st = "Right";
+            direction = "Right";
         }
-        else if (this.rightKnobValue < num)
+        else if (this.rightKnobValue < value)
         {
-            st = "Left";
+            direction = "Left";
         }
-        this.rightKnobValue = num;
+        this.rightKnobValue = value;
 
-        if (st == "Right")
+        if (direction == "Right")
         {
             if (this.comMode == "COM1")
             {
@@ -430,7 +430,7 @@ public sealed class InstrumentPanelForm : Form
                 UdpCommandSender.SendCommand("NavInnerLeftRight");
             }
         }
-        else if (st == "Left")
+        else if (direction == "Left")
         {
             if (this.comMode == "COM1")
             {
@@ -590,7 +590,7 @@ public sealed class InstrumentPanelForm : Form
 
     }
 
-    // reset the app size back to one on double click
+    // reset the app size back to one
     private void OnResetPanelSizeClick(object sender, EventArgs e)
     {
         // Not saved here. The new scale is written on the next deactivate, wheel or key resize.
