@@ -17,7 +17,7 @@ using PerpetuumSoft.Instrumentation.Windows.Forms;
 public sealed class InstrumentForm : System.Windows.Forms.Form
 {
 	[DllImport("user32.dll", EntryPoint = "SendMessage")]
-	public static extern int SendMessage(IntPtr p0, int p1, int p2, int p3);
+	public static extern int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
 
 	[DllImport("user32.dll", EntryPoint = "ReleaseCapture")]
 	public static extern bool ReleaseCapture();
@@ -146,12 +146,11 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 
 	private void InstrumentWidget_MouseWheel(object sender, MouseEventArgs e)
 	{
-		if ((positionLocked == false))
+		if (!positionLocked)
 		{
 			// A standard wheel notch of 120 gives 120 / 1000 / 16 = 0.0075, the same step as the +
 			// and - keys.
-			double delta = (((e.Delta / (double)1000))
-						/ (double)16);
+			double delta = e.Delta / 1000.0 / 16.0;
 			zoomFactor = (zoomFactor + delta);
 			ApplyZoom(zoomFactor);
 			SaveWindowSettings();
@@ -161,7 +160,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	private void Instrument_KeyDown(object sender, KeyEventArgs e)
 	{
 		// A locked gauge keeps its size, as with the wheel.
-		if ((positionLocked == true))
+		if (positionLocked)
 		{
 			return;
 		}
@@ -320,7 +319,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		if ((Utility.IniFiles.ReadInstrumentIni("Settings", "Bezel") != null))
 		{
 			bezelGroup.Visible = System.Convert.ToBoolean(Utility.IniFiles.ReadInstrumentIni("Settings", "Bezel"));
-			if ((bezelGroup.Visible == false))
+			if (!bezelGroup.Visible)
 			{
 				toggleIndicatorBezelToolStripMenuItem.Text = "Hide Indicator Bezel";
 			}
@@ -333,7 +332,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		else
 		{
 			bezelGroup.Visible = Utility.InstrumentSettings.showBezel;
-			if ((bezelGroup.Visible == true))
+			if (bezelGroup.Visible)
 			{
 				toggleIndicatorBezelToolStripMenuItem.Text = "Hide Indicator Bezel";
 			}
@@ -426,19 +425,19 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		// Jumps between 0 and knobMaximum count as wrap-around, not a full sweep. With a maximum
 		// of 6, going 6 → 0 is "down" and 0 → 6 is "up". Otherwise a lower value means "up" and a
 		// higher one "down". An unchanged value leaves the code as it was.
-		if ((((currScale == knobMaximum) && (previousKnobValue == 0)) == true))
+		if ((currScale == knobMaximum) && (previousKnobValue == 0))
 		{
 			scaleDirection = "up";
 		}
-		else if ((((currScale == 0) && (previousKnobValue == knobMaximum)) == true))
+		else if ((currScale == 0) && (previousKnobValue == knobMaximum))
 		{
 			scaleDirection = "down";
 		}
-		else if (((previousKnobValue > currScale) == true))
+		else if ((previousKnobValue > currScale))
 		{
 			scaleDirection = "up";
 		}
-		else if (((previousKnobValue < currScale) == true))
+		else if ((previousKnobValue < currScale))
 		{
 			scaleDirection = "down";
 		}
@@ -446,7 +445,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		// "down" raises the selected digit, with 9 wrapping to 0. "up" lowers it, with 0 wrapping
 		// to 9. digitSelectSlider values 1 to 4 pick the digits left to right. Only the standby
 		// display changes here; nothing is sent.
-		if ((scaleDirection == "down") == true)
+		if ((scaleDirection == "down"))
 		{
 			if ((digitSelectSlider.Value == 1))
 			{
@@ -501,7 +500,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 				codeDigits[3] = val.ToString();
 			}
 		}
-		else if ((scaleDirection == "up") == true)
+		else if ((scaleDirection == "up"))
 		{
 			if ((digitSelectSlider.Value == 1))
 			{
@@ -565,11 +564,11 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		PerpetuumSoft.Instrumentation.Model.Element el = instrumentWidget.GetElementAt(e.X, e.Y);
 		// A left click on anything but these six controls drags the window. A locked window shows
 		// the No cursor instead.
-		if ((((string.Compare(el.Name, "Switch_COIdent") != 0) && (string.Compare(el.Name, "Switch_COstd") != 0) && (string.Compare(el.Name, "Switch_Brightness") != 0) && (string.Compare(el.Name, "Lever_DimUp") != 0) && (string.Compare(el.Name, "Lever_DimDn") != 0) && (string.Compare(el.Name, "SwitchTest") != 0)) == true))
+		if ((string.Compare(el.Name, "Switch_COIdent") != 0) && (string.Compare(el.Name, "Switch_COstd") != 0) && (string.Compare(el.Name, "Switch_Brightness") != 0) && (string.Compare(el.Name, "Lever_DimUp") != 0) && (string.Compare(el.Name, "Lever_DimDn") != 0) && (string.Compare(el.Name, "SwitchTest") != 0))
 		{
 			if ((e.Button == MouseButtons.Left))
 			{
-				if ((positionLocked == true))
+				if (positionLocked)
 				{
 					System.Windows.Forms.Cursor.Current = Cursors.No;
 					return;
@@ -584,7 +583,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 				}
 			}
 		}
-		else if ((((string.Compare(el.Name, "Lever_DimUp") == 0) || (string.Compare(el.Name, "Lever_DimDn") == 0)) == true))
+		else if ((string.Compare(el.Name, "Lever_DimUp") == 0) || (string.Compare(el.Name, "Lever_DimDn") == 0))
 		{
 			// The dim lever is enlarged only from its resting radius of 87.5 (to 113.75), so held
 			// or repeated presses don't compound. InstrumentWidget_MouseUp divides it back.
@@ -636,7 +635,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	/// </summary>
 	private void SendActiveCode()
 	{
-		if ((avionicsPowered == true))
+		if (avionicsPowered)
 		{
 			string code = activeCodeSlider.Value.ToString();
 			UdpCommandSender.SendCommand("XPNDR=" + code);
@@ -651,11 +650,9 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	private void HandleButton(string name, string idStr)
 	{
 		// Every input is ignored while avionics power is off.
-		if ((avionicsPowered == true))
+		if (avionicsPowered)
 		{
-			if ((((idStr == "ID_TST1")
-							|| (name == "SwitchTest"))
-						== true))
+			if ((idStr == "ID_TST1") || (name == "SwitchTest"))
 			{
 				// Moves the active code to the standby display and sets the active code to the VFR
 				// code. Pressing again while already on VFR does nothing.
@@ -668,9 +665,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 				}
 			}
 
-			if ((((idStr == "ID_TST2")
-							|| (name == "Switch_COstd"))
-						== true))
+			if ((idStr == "ID_TST2") || (name == "Switch_COstd"))
 			{
 				// Swaps the standby and active codes, then sends the new active one.
 				double digit4 = codeDisplaySlider.Value;
@@ -680,9 +675,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 				displayCode = codeDisplaySlider.Value;
 			}
 
-			if ((((idStr == "COWL_KNB")
-							|| (name == "Switch_Brightness"))
-						== true))
+			if ((idStr == "COWL_KNB") || (name == "Switch_Brightness"))
 			{
 				// Cycles the selected digit 1 → 2 → 3 → 4 → 1.
 				if ((ViewMode == 4))
@@ -855,7 +848,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 			MemoryMap.AcfSystemsData.read();
 			MemoryMap.RadioData.read();
 			MemoryMap.FlightData.read();
-			if ((avionicsPowered == true) && (codeEditing == false))
+			if (avionicsPowered && !codeEditing)
 			{
 				// Every tick replaces the active code with the simulator's XPNDR value, so a local
 				// change to activeCodeSlider lasts only until the next tick.
@@ -914,13 +907,13 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 		// CheckOnClick flips Checked before Click runs. With showBezel true, the first click
 		// writes Bezel=False and checks the item. The next click unchecks it and takes the last
 		// branch, clearing the override.
-		if ((((toggleIndicatorBezelToolStripMenuItem.Checked == true)
-						&& (string.Compare(toggleIndicatorBezelToolStripMenuItem.Text, "Hide Indicator Bezel") == 0)) == true))
+		if (toggleIndicatorBezelToolStripMenuItem.Checked
+						&& (string.Compare(toggleIndicatorBezelToolStripMenuItem.Text, "Hide Indicator Bezel") == 0))
 		{
 			Utility.IniFiles.WriteInstrumentIni("Settings", "Bezel", false.ToString());
 		}
-		else if ((((toggleIndicatorBezelToolStripMenuItem.Checked == true)
-						&& (string.Compare(toggleIndicatorBezelToolStripMenuItem.Text, "Show Indicator Bezel") == 0)) == true))
+		else if (toggleIndicatorBezelToolStripMenuItem.Checked
+						&& (string.Compare(toggleIndicatorBezelToolStripMenuItem.Text, "Show Indicator Bezel") == 0))
 		{
 			Utility.IniFiles.WriteInstrumentIni("Settings", "Bezel", true.ToString());
 		}
@@ -934,7 +927,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	private void InstrumentWidget_MouseMove(object sender, MouseEventArgs e)
 	{
 		Element el = instrumentWidget.GetElementAt(e.X, e.Y);
-		if ((((string.Compare(el.Name, "Switch_COIdent") == 0) || (string.Compare(el.Name, "Switch_COstd") == 0) || (string.Compare(el.Name, "Switch_Brightness") == 0) || (string.Compare(el.Name, "Lever_DimUp") == 0) || (string.Compare(el.Name, "Lever_DimDn") == 0) || (string.Compare(el.Name, "SwitchTest") == 0)) == true))
+		if ((string.Compare(el.Name, "Switch_COIdent") == 0) || (string.Compare(el.Name, "Switch_COstd") == 0) || (string.Compare(el.Name, "Switch_Brightness") == 0) || (string.Compare(el.Name, "Lever_DimUp") == 0) || (string.Compare(el.Name, "Lever_DimDn") == 0) || (string.Compare(el.Name, "SwitchTest") == 0))
 		{
 			this.Cursor = Cursors.Hand;
 			// Removing the widget's menu over a switch keeps a right-click there from opening it.
