@@ -28,7 +28,7 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 
 	private double zoomFactor = 1;
 
-	public int ViewMode = 1;
+	public int SelectedDigit = 1;
 
 	private PerpetuumSoft.Instrumentation.Model.Slider activeCodeSlider;
 
@@ -200,17 +200,17 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	{
 		if ((Utility.IniFiles.ReadInstrumentIni("DisplayProperties", "Display_X") != null))
 		{
-			int n = 0;
+			int displayNo = 0;
 			if ((Utility.IniFiles.ReadInstrumentIni("DisplayProperties", "Display") != null))
 			{
-				n = int.Parse(Utility.IniFiles.ReadInstrumentIni("DisplayProperties", "Display"));
+				displayNo = int.Parse(Utility.IniFiles.ReadInstrumentIni("DisplayProperties", "Display"));
 			}
 			// A stored display index beyond the attached screens falls back to the first screen.
-			if ((n > (Screen.AllScreens.Count() - 1)))
+			if ((displayNo > (Screen.AllScreens.Count() - 1)))
 			{
-				n = 0;
+				displayNo = 0;
 			}
-			Screen screen = Screen.AllScreens[n];
+			Screen screen = Screen.AllScreens[displayNo];
 			int screenX = screen.Bounds.X;
 			int screenY = screen.Bounds.Y;
 			int X = (int.Parse(Utility.IniFiles.ReadInstrumentIni("DisplayProperties", "Display_X")) + screenX);
@@ -406,15 +406,15 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	/// Concatenates and parses the four digits, so "0","0","1","2" becomes 12. Any failure,
 	/// including null entries, yields 0.
 	/// </summary>
-	private double JoinCode(string[] arr)
+	private double JoinCode(string[] digits)
 	{
-		double n = 0;
+		double code = 0;
 		try
 		{
-			n = double.Parse(arr[0] + arr[1] + arr[2] + arr[3]);
+			code = double.Parse(digits[0] + digits[1] + digits[2] + digits[3]);
 		}
 		catch { }
-		return n;
+		return code;
 	}
 
 	private void KnobSlider_ValueChanged(object sender, EventArgs e)
@@ -668,9 +668,9 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 			if ((idStr == "ID_TST2") || (name == "Switch_COstd"))
 			{
 				// Swaps the standby and active codes, then sends the new active one.
-				double digit4 = codeDisplaySlider.Value;
+				double standbyCode = codeDisplaySlider.Value;
 				codeDisplaySlider.Value = activeCodeSlider.Value;
-				activeCodeSlider.Value = digit4;
+				activeCodeSlider.Value = standbyCode;
 				SendActiveCode();
 				displayCode = codeDisplaySlider.Value;
 			}
@@ -678,15 +678,15 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 			if ((idStr == "COWL_KNB") || (name == "Switch_Brightness"))
 			{
 				// Cycles the selected digit 1 → 2 → 3 → 4 → 1.
-				if ((ViewMode == 4))
+				if ((SelectedDigit == 4))
 				{
-					ViewMode = 1;
+					SelectedDigit = 1;
 				}
 				else
 				{
-					ViewMode = (ViewMode + 1);
+					SelectedDigit = (SelectedDigit + 1);
 				}
-				digitSelectSlider.Value = ViewMode;
+				digitSelectSlider.Value = SelectedDigit;
 				return;
 			}
 
@@ -944,9 +944,9 @@ public sealed class InstrumentForm : System.Windows.Forms.Form
 	private void ResetPosition_Click(object sender, EventArgs e)
 	{
 		// Meter settings are reread after the dialog closes, so any values it wrote take effect.
-		OptionsDialog UI = new OptionsDialog();
-		UI.ShowDialog();
-		UI.Dispose();
+		OptionsDialog dialog = new OptionsDialog();
+		dialog.ShowDialog();
+		dialog.Dispose();
 		LoadMeterSettings();
 	}
 
