@@ -12,17 +12,17 @@ public sealed class UdpCommandSender
     /// <summary>
     /// Sends the command as ASCII bytes. Returns the bytes sent, or 0 if the send throws.
     /// </summary>
-    public static int SendCommand(string  st)
+    public static int SendCommand(string command)
     {
 
-        int num = 0;
-        byte[] bytes = Encoding.ASCII.GetBytes(st);
+        int sent = 0;
+        byte[] bytes = Encoding.ASCII.GetBytes(command);
 
         try
         {
-            num = client.Send(bytes, bytes.Length, endPoint);
+            sent = client.Send(bytes, bytes.Length, endPoint);
         }
         catch { }
-        return num;
+        return sent;
     }
 }

@@ -110,14 +110,14 @@ public sealed class InstrumentSettingsForm : Form
 
 	private void btnCalList_Click(object sender, EventArgs e)
 	{
-		ModalDialog f = new ModalDialog();
+		ModalDialog dialog = new ModalDialog();
 		// OK in the list stores the chosen type, which alone is shown here; other edits stay.
-		if (f.ShowDialog() == DialogResult.OK)
+		if (dialog.ShowDialog() == DialogResult.OK)
 		{
 			cmbType.Text = IniFiles.ReadInstrumentIni("FuelCallibrate", "Type");
 		}
 		// A form shown with ShowDialog is not disposed on close.
-		f.Dispose();
+		dialog.Dispose();
 
 	}
 

@@ -15,6 +15,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using MemoryMap;
+using Utility;
 
 public static class Program
 {
@@ -38,7 +39,7 @@ public static class Program
             maps[map.Name] = new KeyValuePair<MemoryMappedViewAccessor, Type>(file.CreateViewAccessor(0, size), fields);
         }
 
-        UdpClient listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, args.Length > 0 ? int.Parse(args[0]) : 50210));
+        UdpClient listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, args.Length > 0 ? int.Parse(args[0]) : InstrumentSettings.interfacePortNumber));
         new Thread(ReadStandardInput) { IsBackground = true }.Start();
         Console.WriteLine("listening on " + listener.Client.LocalEndPoint);
         while (true)
