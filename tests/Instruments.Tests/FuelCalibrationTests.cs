@@ -17,7 +17,7 @@ public class FuelCalibrationTests : Harness
     private static string[] Shown(Form form) => new[] { Find(form, "cmbType").Text, Find(form, "txtB").Text, Find(form, "txtRatio").Text, ((CheckBox)Find(form, "chkIsRenew")).Checked.ToString() };
 
     [Fact]
-    public void F1_OpeningShowsTheStoredValuesOrTheDefaults()
+    public void OpeningShowsTheStoredValuesOrTheDefaults()
     {
         Assert.Equal(new[] { "1", "0", "1.00795", "False" }, Shown(this.Open()));
         IniFiles.WriteInstrumentIni("FuelCallibrate", "Type", "4");
@@ -28,7 +28,7 @@ public class FuelCalibrationTests : Harness
     }
 
     [Fact]
-    public void F2_OkStoresTheValuesAndCancelStoresNothing()
+    public void OkStoresTheValuesAndCancelStoresNothing()
     {
         InstrumentSettingsForm form = this.Open();
         ((ComboBox)Find(form, "cmbType")).SelectedItem = "3";
@@ -45,7 +45,7 @@ public class FuelCalibrationTests : Harness
     }
 
     [Fact]
-    public void F3_TypeChosenInTheListShowsWhenTheFormIsActiveAgainAndOtherEditsStay()
+    public void TypeChosenInTheListShowsWhenTheFormIsActiveAgainAndOtherEditsStay()
     {
         InstrumentSettingsForm form = this.Open();
         Find(form, "txtRatio").Text = "1.5";

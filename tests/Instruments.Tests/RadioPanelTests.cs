@@ -10,7 +10,7 @@ public class RadioPanelTests : Harness
     private InstrumentPanelForm Start() => this.Show(new InstrumentPanelForm());
 
     [Fact]
-    public void R1_StartsOnTheTestPanelIniOrWithThePanelArguments()
+    public void StartsOnTheTestPanelIniOrWithThePanelArguments()
     {
         this.StartInPanel("RadioPanel.exe", "PushButton_Mode", "COM1Transfer");
         Assert.Contains("Scale=1.0075", File.ReadAllText(this.folder + "Instruments/Panel_3.ini"));
@@ -24,7 +24,7 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R2_ShowsTheFrequenciesWhilePoweredAndTheTapesWhileOff()
+    public void ShowsTheFrequenciesWhilePoweredAndTheTapesWhileOff()
     {
         Map(new AcfSystemsData.Fields { AvionicsPowerOn = 1 });
         Map(new RadioData.Fields { COM1 = 11830, COM1STBY = 12150, COM1_833 = 118005, COM1STBY_833 = 121505 });
@@ -46,7 +46,7 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R3_KnobsSendTheirTurnsWithTheWrapRule()
+    public void KnobsSendTheirTurnsWithTheWrapRule()
     {
         InstrumentPanelForm form = this.Start();
         Slider left = Part<Slider>(form, "LeftSlider"), right = Part<Slider>(form, "RightSlider");
@@ -60,7 +60,7 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R4_ModeButtonTransfersOnlyWhilePoweredAndClearsItsPress()
+    public void ModeButtonTransfersOnlyWhilePoweredAndClearsItsPress()
     {
         InstrumentPanelForm form = this.Start();
         Map(new ButtonData.Fields { ButtonPressed = "PushButton_Mode" });
@@ -81,7 +81,7 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R5_NightGroupsFollowTheLightingWhenDark()
+    public void NightGroupsFollowTheLightingWhenDark()
     {
         InstrumentSettings.enableNightMode = true;
         InstrumentSettings.instrumentLighting = "v3";
@@ -100,19 +100,19 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R6_WheelAndKeysResizeUntilThePositionIsLocked()
+    public void WheelAndKeysResizeUntilThePositionIsLocked()
     {
         AssertResizing(this.Start(), "ResetPanelSize", "LockLocation", new[] { "BottomSettings", "Scale" }, new[] { "TopSettings", "WindowLocked" });
     }
 
     [Fact]
-    public void R7_PositionIsSavedOnDeactivateAndRestoredAtStart()
+    public void PositionIsSavedOnDeactivateAndRestoredAtStart()
     {
         AssertPositionKept(this.Start, "TopSettings", "LocationX");
     }
 
     [Fact]
-    public void R8_ModuleMenuHidesTheModuleThenClearsTheOverride()
+    public void ModuleMenuHidesTheModuleThenClearsTheOverride()
     {
         AssertOverrideToggles(this.Start(), "ShowHideBezel", "Hide Radio Module", "BZC-422_", "PushButton_Setup", "Enable");
 
@@ -125,7 +125,7 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R9_RadioDialogSendsTheFrequencyAndSetsModeAndScaleMaximum()
+    public void RadioDialogSendsTheFrequencyAndSetsModeAndScaleMaximum()
     {
         InstrumentPanelForm form = this.Start();
         Modal(Item(form, "RadioMenuItem").PerformClick, dialog =>
@@ -152,7 +152,7 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R10_CloseInstrumentClosesIt()
+    public void CloseInstrumentClosesIt()
     {
         InstrumentPanelForm form = this.Start();
         Item(form, "CloseApplication").PerformClick();
@@ -160,7 +160,7 @@ public class RadioPanelTests : Harness
     }
 
     [Fact]
-    public void R11_UnlicensedGaugeHidesWhenTheLicenceTimerRunsOut()
+    public void UnlicensedGaugeHidesWhenTheLicenceTimerRunsOut()
     {
         InstrumentPanelForm form = this.Start();
         Assert.False(InstrumentSettings.instrumentLicensed);

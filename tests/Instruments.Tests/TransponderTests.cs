@@ -11,7 +11,7 @@ public class TransponderTests : Harness
     private InstrumentForm Start() => this.Show(new InstrumentForm());
 
     [Fact]
-    public void T1_StartsOnTheTestPanelIniOrWithThePanelArguments()
+    public void StartsOnTheTestPanelIniOrWithThePanelArguments()
     {
         this.StartInPanel("Transponder.exe", "COWL_ID", "XPNDR=IDENTPRESS");
         Assert.Contains("Zoom=1.0075", File.ReadAllText(this.folder + "Panel/3.ini"));
@@ -25,7 +25,7 @@ public class TransponderTests : Harness
     }
 
     [Fact]
-    public void T2_ShowsCodeAltitudeIdentAndIlluminationFromTheSimulator()
+    public void ShowsCodeAltitudeIdentAndIlluminationFromTheSimulator()
     {
         Map(new AcfSystemsData.Fields { AvionicsPowerOn = 1 });
         Map(new RadioData.Fields { XPNDR = 4567, XIDNT = 1 });
@@ -51,7 +51,7 @@ public class TransponderTests : Harness
     }
 
     [Fact]
-    public void T3_KnobTurnsTheSelectedDigitWithBothWrapRules()
+    public void KnobTurnsTheSelectedDigitWithBothWrapRules()
     {
         InstrumentForm form = this.Start();
         Slider knob = Part<Slider>(form, "Scale"), code = Part<Slider>(form, "Code_Display");
@@ -67,7 +67,7 @@ public class TransponderTests : Harness
     }
 
     [Fact]
-    public void T4_SwitchesActOnlyWhilePowered()
+    public void SwitchesActOnlyWhilePowered()
     {
         InstrumentForm form = this.Start();
         Click(form, 100, 174);
@@ -101,7 +101,7 @@ public class TransponderTests : Harness
     }
 
     [Fact]
-    public void T5_IlluminationGroupsFollowTheLightingWhenDark()
+    public void IlluminationGroupsFollowTheLightingWhenDark()
     {
         InstrumentSettings.enableNightMode = true;
         InstrumentSettings.instrumentLighting = "Red";
@@ -117,25 +117,25 @@ public class TransponderTests : Harness
     }
 
     [Fact]
-    public void T6_WheelAndKeysResizeUntilThePositionIsLocked()
+    public void WheelAndKeysResizeUntilThePositionIsLocked()
     {
         AssertResizing(this.Start(), "resetMeterPositionToolStripMenuItem", "lockPositionToolStripMenuItem", new[] { "WindowProperties", "Zoom" }, new[] { "DisplayProperties", "Locked" });
     }
 
     [Fact]
-    public void T7_PositionIsSavedOnDeactivateAndRestoredAtStart()
+    public void PositionIsSavedOnDeactivateAndRestoredAtStart()
     {
         AssertPositionKept(this.Start, "DisplayProperties", "Display_X");
     }
 
     [Fact]
-    public void T8_BezelMenuHidesTheBezelThenClearsTheOverride()
+    public void BezelMenuHidesTheBezelThenClearsTheOverride()
     {
         AssertOverrideToggles(this.Start(), "toggleIndicatorBezelToolStripMenuItem", "Hide Indicator Bezel", "Bezel", "Settings", "Bezel");
     }
 
     [Fact]
-    public void T9_OptionsDialogSetsVfrCodeTestSwitchAndScaleMaximum()
+    public void OptionsDialogSetsVfrCodeTestSwitchAndScaleMaximum()
     {
         InstrumentForm form = this.Start();
         Modal(Item(form, "resetPositionToolStripMenuItem").PerformClick, dialog =>
@@ -161,7 +161,7 @@ public class TransponderTests : Harness
     }
 
     [Fact]
-    public void T10_CloseClosesIt()
+    public void CloseClosesIt()
     {
         InstrumentForm form = this.Start();
         Item(form, "closeToolStripMenuItem").PerformClick();
@@ -169,7 +169,7 @@ public class TransponderTests : Harness
     }
 
     [Fact]
-    public void T11_UnlicensedGaugeHidesWhenTheLicenceTimerRunsOut()
+    public void UnlicensedGaugeHidesWhenTheLicenceTimerRunsOut()
     {
         InstrumentForm form = this.Start();
         Assert.False(InstrumentSettings.instrumentLicensed);
