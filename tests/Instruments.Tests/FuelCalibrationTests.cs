@@ -45,7 +45,7 @@ public class FuelCalibrationTests : Harness
     }
 
     [Fact]
-    public void TypeChosenInTheListShowsWhenTheFormIsActiveAgainAndOtherEditsStay()
+    public void TypeChosenInTheListShowsAndOtherEditsStayWhenTheFormIsActiveAgain()
     {
         InstrumentSettingsForm form = this.Open();
         Find(form, "txtRatio").Text = "1.5";
